@@ -609,6 +609,7 @@ namespace WpfXamlPopup
                     if(TestWindow.IsLoaded == false)
                     {
                         TestMAJ.Start();
+                        TestWindow = new Window1();
                         TestWindow.Show();
                     }
                     else

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace WpfXamlPopup
+{
+    public partial class App : Application
+    {
+    }
+}
