@@ -16,6 +16,9 @@ namespace SLAB_HID_TO_SMBUS
         public static extern int HidSmbus_Open(ref IntPtr device, uint deviceNum, ushort vid, ushort pid);
 
         [DllImport("SLABHIDtoSMBus.dll")]
+        public static extern int HidSmbus_Close(IntPtr device);
+
+        [DllImport("SLABHIDtoSMBus.dll")]
         public static extern int HidSmbus_SetSmbusConfig(IntPtr device, uint bitRate, byte address, int autoReadRespond, ushort writeTimeout, ushort readTimeout, int sclLowTimeout, ushort transferRetries);
 
         [DllImport("SLABHIDtoSMBus.dll")]

@@ -258,9 +258,11 @@ namespace WpfXamlPopup
                         // Asks for three bytes: two data bytes, low byte first, then the checksum
                         // byte.
                         HidSmBusStatus = CP2112_DLL.HidSmbus_AddressReadRequest(device, Adresse, 3, 0x01, targetAddress);
-                        // A failed request means the adapter is gone: go back to polling for it.
+                        // A failed request means the adapter is gone: release its handle and go
+                        // back to polling for it.
                         if (HidSmBusStatus != 0)
                         {
+                            CP2112_DLL.HidSmbus_Close(device);
                             Connected = 0;
                             Timer_CP2112_WAIT_CONNECT_1.Enabled = true;
                             MachineEtat_BMS = 0;
@@ -344,7 +346,7 @@ namespace WpfXamlPopup
                         CRC_8[0] = Adresse;
                         CRC_8[1] = targetAddress[0];
                         /* Write address to device to read from internal address */
-                        HidSmBusStatus = CP2112_DLL.HidSmbus_AddressReadRequest(device, 0x16, 4, 0x01, targetAddress);
+                        HidSmBusStatus = CP2112_DLL.HidSmbus_AddressReadRequest(device, 0x16, 3, 0x01, targetAddress);
                         break;
                     case 3:
                         numBytesToRead = 3;
@@ -397,6 +399,8 @@ namespace WpfXamlPopup
             string snum = "0";
             string param = "";
             uint bat_value = 0;
+            // Replaced below by a new icon, then disposed so that its handle is freed.
+            System.Drawing.Icon ancienneIcone = extendedNotifyIcon.targetNotifyIcon.Icon;
 
             bat_value = BMS_RSOC;
 
@@ -408,6 +412,7 @@ namespace WpfXamlPopup
                 param = "pack://application:,,/Icon/battery-adapter-error.ico";
                 System.IO.Stream iconf = System.Windows.Application.GetResourceStream(new Uri(param)).Stream;
                 extendedNotifyIcon.targetNotifyIcon.Icon = new System.Drawing.Icon(iconf);
+                ancienneIcone.Dispose();
                 return;
             }
 
@@ -417,6 +422,7 @@ namespace WpfXamlPopup
                 param = "pack://application:,,/Icon/battery-BMS-error.ico";
                 System.IO.Stream icone = System.Windows.Application.GetResourceStream(new Uri(param)).Stream;
                 extendedNotifyIcon.targetNotifyIcon.Icon = new System.Drawing.Icon(icone);
+                ancienneIcone.Dispose();
                 return;
             }
             else
@@ -486,6 +492,7 @@ namespace WpfXamlPopup
             param += snum + ".ico";
             System.IO.Stream icon = System.Windows.Application.GetResourceStream(new Uri(param)).Stream;
             extendedNotifyIcon.targetNotifyIcon.Icon = new System.Drawing.Icon(icon);
+            ancienneIcone.Dispose();
         }
 
         private void SetWindowToBottomRightOfScreen()
@@ -598,6 +605,7 @@ namespace WpfXamlPopup
                 if (TestWindow == null)
                 {
                     TestWindow = new Window1();
+                    TestWindow.Closed += new EventHandler(TestWindow_Closed);
                     TestWindow.Show();
                     TestMAJ = new DispatcherTimer();
                     TestMAJ.Tick += new EventHandler(TestMAJ_Tick);
@@ -610,6 +618,7 @@ namespace WpfXamlPopup
                     {
                         TestMAJ.Start();
                         TestWindow = new Window1();
+                        TestWindow.Closed += new EventHandler(TestWindow_Closed);
                         TestWindow.Show();
                     }
                     else
@@ -629,6 +638,13 @@ namespace WpfXamlPopup
             BMS_Voltage = (ushort)TestWindow.SliderVoltage.Value;
             BMS_Current = (short)TestWindow.SliderCurrent.Value;
             SetNotifyIcon();
+        }
+
+        private void TestWindow_Closed(object sender, EventArgs e)
+        {
+            // Closed by F12 or by its own close box: its sliders no longer stand in for the
+            // readings.
+            TestMAJ.Stop();
         }
 
         //Event du menu contextuel.
