@@ -346,7 +346,7 @@ namespace WpfXamlPopup
                         CRC_8[0] = Adresse;
                         CRC_8[1] = targetAddress[0];
                         /* Write address to device to read from internal address */
-                        HidSmBusStatus = CP2112_DLL.HidSmbus_AddressReadRequest(device, 0x16, 3, 0x01, targetAddress);
+                        HidSmBusStatus = CP2112_DLL.HidSmbus_AddressReadRequest(device, Adresse, 3, 0x01, targetAddress);
                         break;
                     case 3:
                         numBytesToRead = 3;
