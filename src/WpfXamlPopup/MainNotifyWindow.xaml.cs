@@ -363,7 +363,7 @@ namespace WpfXamlPopup
                         if (buffer[2] == CRC_Sum)
                         {
                             // Only the low byte is used; a charge level fits in 0 to 100.
-                            BMS_RSOC = (ushort)buffer[0];
+                            BMS_RSOC = buffer[0];
                         }
                         // Last step: stop the 200 ms ticks until the sequence timer restarts them,
                         // then refresh the icon.
