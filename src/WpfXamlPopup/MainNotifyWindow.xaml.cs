@@ -305,8 +305,7 @@ namespace WpfXamlPopup
                             // is Adresse + 1, followed by both data bytes as received.
                             CRC_8[3] = buffer[0];
                             CRC_8[4] = buffer[1];
-                            CRC8Calc crc8 = new CRC8Calc(CRC8_POLY.CRC8_CCITT);
-                            CRC_Sum = crc8.Checksum(CRC_8[0], CRC_8[1], CRC_8[2], CRC_8[3], CRC_8[4]);
+                            CRC_Sum = new CRC8Calc(CRC8_POLY.CRC8_CCITT).Checksum(CRC_8[0], CRC_8[1], CRC_8[2], CRC_8[3], CRC_8[4]);
                             // A reading whose checksum differs is dropped and the previous value
                             // kept.
                             if (buffer[2] == CRC_Sum)
@@ -334,8 +333,7 @@ namespace WpfXamlPopup
                         CRC_8[2] = (byte)(Adresse + 1);
                         CRC_8[3] = buffer[0];
                         CRC_8[4] = buffer[1];
-                        CRC8Calc crc81 = new CRC8Calc(CRC8_POLY.CRC8_CCITT);
-                        CRC_Sum = crc81.Checksum(CRC_8[0], CRC_8[1], CRC_8[2], CRC_8[3], CRC_8[4]);
+                        CRC_Sum = new CRC8Calc(CRC8_POLY.CRC8_CCITT).Checksum(CRC_8[0], CRC_8[1], CRC_8[2], CRC_8[3], CRC_8[4]);
                         if (buffer[2] == CRC_Sum)
                         {
                             // The cast keeps the sign: 0x38, 0xFF gives 65336, read as -200 mA.
@@ -358,8 +356,7 @@ namespace WpfXamlPopup
                         CRC_8[2] = (byte)(Adresse + 1);
                         CRC_8[3] = buffer[0];
                         CRC_8[4] = buffer[1];
-                        CRC8Calc crc82 = new CRC8Calc(CRC8_POLY.CRC8_CCITT);
-                        CRC_Sum = crc82.Checksum(CRC_8[0], CRC_8[1], CRC_8[2], CRC_8[3], CRC_8[4]);
+                        CRC_Sum = new CRC8Calc(CRC8_POLY.CRC8_CCITT).Checksum(CRC_8[0], CRC_8[1], CRC_8[2], CRC_8[3], CRC_8[4]);
                         if (buffer[2] == CRC_Sum)
                         {
                             // Only the low byte is used; a charge level fits in 0 to 100.
