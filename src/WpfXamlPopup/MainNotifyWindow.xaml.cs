@@ -407,8 +407,7 @@ namespace WpfXamlPopup
             {
                 extendedNotifyIcon.targetNotifyIcon.Text = "Adaptateur non trouvé";
                 param = "pack://application:,,/Icon/battery-adapter-error.ico";
-                System.IO.Stream iconf = System.Windows.Application.GetResourceStream(new Uri(param)).Stream;
-                extendedNotifyIcon.targetNotifyIcon.Icon = new System.Drawing.Icon(iconf);
+                extendedNotifyIcon.targetNotifyIcon.Icon = new System.Drawing.Icon(System.Windows.Application.GetResourceStream(new Uri(param)).Stream);
                 ancienneIcone.Dispose();
                 return;
             }
@@ -417,8 +416,7 @@ namespace WpfXamlPopup
             {
                 extendedNotifyIcon.targetNotifyIcon.Text = "Batterie non trouvé";
                 param = "pack://application:,,/Icon/battery-BMS-error.ico";
-                System.IO.Stream icone = System.Windows.Application.GetResourceStream(new Uri(param)).Stream;
-                extendedNotifyIcon.targetNotifyIcon.Icon = new System.Drawing.Icon(icone);
+                extendedNotifyIcon.targetNotifyIcon.Icon = new System.Drawing.Icon(System.Windows.Application.GetResourceStream(new Uri(param)).Stream);
                 ancienneIcone.Dispose();
                 return;
             }
@@ -487,8 +485,7 @@ namespace WpfXamlPopup
             }
             // Needs icons numbered 0 to 4 in both sets, such as battery-charging-icone-2.ico.
             param += snum + ".ico";
-            System.IO.Stream icon = System.Windows.Application.GetResourceStream(new Uri(param)).Stream;
-            extendedNotifyIcon.targetNotifyIcon.Icon = new System.Drawing.Icon(icon);
+            extendedNotifyIcon.targetNotifyIcon.Icon = new System.Drawing.Icon(System.Windows.Application.GetResourceStream(new Uri(param)).Stream);
             ancienneIcone.Dispose();
         }
 
